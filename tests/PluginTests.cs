@@ -58,9 +58,10 @@ namespace Tests
 
         private static void With(ConfigEntryBase setting, bool value, Action action)
         {
+            object old = setting.BoxedValue;
             setting.BoxedValue = value;
             try { action(); }
-            finally { setting.BoxedValue = true; }
+            finally { setting.BoxedValue = old; }
         }
 
         [Fact]
