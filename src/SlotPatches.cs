@@ -67,11 +67,11 @@ namespace MycopunkWeaponCycle
                 if (Locks(__instance) > 0 || Switching(__instance) != null) return false;
                 float raw = context.ReadValue<float>();
                 if (raw == 0f) return false;   // no direction, and so no weapon to move to
-                var p = __instance;
                 int target = Plugin.SkipEmpty.Value
-                    ? WeaponCycle.Wheel(p.SelectedGearSlot, raw > 0f, p.IsGearStored(), s => IsOutOfAmmo(p, s))
-                    : WeaponCycle.Wheel(p.SelectedGearSlot, raw > 0f, p.IsGearStored());
-                if (target != p.SelectedGearSlot)
+                    ? WeaponCycle.Wheel(__instance.SelectedGearSlot, raw > 0f, __instance.IsGearStored(),
+                                        s => IsOutOfAmmo(__instance, s))
+                    : WeaponCycle.Wheel(__instance.SelectedGearSlot, raw > 0f, __instance.IsGearStored());
+                if (target != __instance.SelectedGearSlot)
                     _swap(__instance, target, null, false, StowDuration);
                 return false;
             }
