@@ -34,9 +34,9 @@ namespace MycopunkWeaponCycle
         public static int Wheel(int current, bool forward, bool hasStored,
                                 Func<int, bool> skip)
         {
-            int stock = Wheel(current, forward, hasStored);
+            int plain = Wheel(current, forward, hasStored);
 
-            int step = stock;
+            int step = plain;
             for (int tries = 0; tries < 3; tries++)
             {
                 // `current` itself is never a target.
@@ -47,7 +47,7 @@ namespace MycopunkWeaponCycle
             // Every other slot is rejected: stay where the hand is if that is a slot in the cycle,
             // else take the plain target.
             return current == Weapon1 || current == Weapon2 || (current == Stored && hasStored)
-                ? current : stock;
+                ? current : plain;
         }
 
         // The weapon 1 key: weapon 1 -> weapon 2 -> stored slot (if it holds a weapon) -> weapon 1.
